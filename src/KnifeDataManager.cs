@@ -69,11 +69,7 @@ public class KnifeDataManager : MonoBehaviour
 		{
 			unit++;
 		}
-		double shown = Math.Floor(amount * 100 / Math.Pow(1000, unit)) / 100;
-		if (unit == 0)
-		{
-			shown = Math.Floor(amount);
-		}
+		double shown = unit == 0 ? Math.Floor(amount) : Math.Floor(amount * 100 / Math.Pow(1000, unit)) / 100;
 		return shown.ToString("0.##", CultureInfo.InvariantCulture) + units[unit];
 	}
 }

@@ -42,34 +42,27 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			frame++;
-			foreach (MonoBehaviour b in Active().Where(b => !b.awoken))
-			{
-				if (b.gameObject.activeInHierarchy)
-				{
-					b.awoken = true;
-					Call(b, "Awake");
-				}
-			}
-			foreach (MonoBehaviour b in Active().Where(b => b.awoken && !b.started))
-			{
-				if (b.gameObject.activeInHierarchy)
-				{
-					b.started = true;
-					Call(b, "Start");
-				}
-			}
-			foreach (MonoBehaviour b in Active().Where(b => b.started))
-			{
-				if (b.gameObject.activeInHierarchy)
-				{
-					Call(b, "Update");
-				}
-			}
+			Pass(b => !b.awoken, b => b.awoken = true, "Awake");
+			Pass(b => b.awoken && !b.started, b => b.started = true, "Start");
+			Pass(b => b.started, b => { }, "Update");
 			foreach (Routine r in routines.ToArray())
 			{
 				if (r.due <= frame && routines.Contains(r))
 				{
 					Step(r);
+				}
+			}
+		}
+
+		// A behaviour that an earlier call of the same pass deactivated is passed over.
+		static void Pass(Func<MonoBehaviour, bool> due, Action<MonoBehaviour> mark, string message)
+		{
+			foreach (MonoBehaviour b in Active().Where(due))
+			{
+				if (b.gameObject.activeInHierarchy)
+				{
+					mark(b);
+					Call(b, message);
 				}
 			}
 		}
