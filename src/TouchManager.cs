@@ -13,6 +13,8 @@ public class TouchManager : MonoBehaviour
 
 	private Vector2 endPosition;
 
+	private bool pressAccepted;
+
 	public Transform startPoint;
 
 	public Transform endPoint;
@@ -48,10 +50,16 @@ public class TouchManager : MonoBehaviour
 			{
 				return;
 			}
+			this.pressAccepted = true;
 			this.startPoint.gameObject.SetActive(true);
 			this.endPoint.gameObject.SetActive(true);
 			this.startPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			startPoint.position = this.startPosition;
+		}
+		// A drag or release counts only after a press that was taken.
+		if (!this.pressAccepted)
+		{
+			return;
 		}
 		if (Input.GetMouseButton(0)) 
 		{
@@ -99,6 +107,7 @@ public class TouchManager : MonoBehaviour
 	
 	private void Deactivate()
 	{
+		this.pressAccepted = false;
 		// Parking the markers at (100, 100) keeps them off screen without deactivating them.
 		this.startPoint.position = new Vector3(100f, 100f, 0f);
 		this.endPoint.position = new Vector3(100f, 100f, 0f);

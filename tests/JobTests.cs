@@ -119,6 +119,9 @@ public class JobTests
 		Assert.Equal(100f, TouchManager.instance.middlePoints[3].position.y);
 		Run("swipe 270 300 270 310");
 		Assert.False(KnifeOf(0).rotating);
+		// A press below the line starts no throw, even when released above it.
+		Run("swipe 270 300 270 688");
+		Assert.False(KnifeOf(0).rotating);
 	}
 
 	[Fact]
