@@ -70,7 +70,7 @@ public class GameManager : MonoBehaviour
 	private double getUpgradeOrBuyValue(int id)
 	{
 		KnifeData knifeData = KnifeDataManager.instance.getKnifeData(id);
-		return knifeData.Level == 0 ? knifeData.BuyVale : knifeData.UpgradeValue;
+		return knifeData.Level == 0 ? knifeData.BuyValue : knifeData.UpgradeValue;
 	}
 
 	public void upgradeKnifeData(int id)

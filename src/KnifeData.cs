@@ -12,7 +12,7 @@ public class KnifeData
 
 	public double UpgradeValue;
 
-	public double BuyVale;
+	public double BuyValue;
 
 	// 0 means manual; any other value means auto flip.
 	public int IsAutoFlip;

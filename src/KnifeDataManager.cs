@@ -46,7 +46,7 @@ public class KnifeDataManager : MonoBehaviour
 		knifeData.IdleXPosition = PlayerPrefs.GetFloat("knifeIdleX" + id, 0f);
 		knifeData.Damage = this.getKnifeDamage(id, knifeData.Level);
 		knifeData.UpgradeValue = Math.Ceiling(baseUpgradeValue * Math.Pow(idFactor, id) * Math.Pow(levelFactor, knifeData.Level));
-		knifeData.BuyVale = baseBuyValue * Math.Pow(idFactor, id);
+		knifeData.BuyValue = baseBuyValue * Math.Pow(idFactor, id);
 		knifeData.AutoFlipValue = baseAutoFlipValue * Math.Pow(idFactor, id);
 		return knifeData;
 	}

@@ -112,7 +112,7 @@ public class KnifeGridItem : MonoBehaviour
 		else 
 		{
 			this.upgradeLabel.text = "Buy";
-			this.costForUpgradeTxt.text = string.Empty + KnifeDataManager.instance.getString(knifeData.BuyVale);
+			this.costForUpgradeTxt.text = string.Empty + KnifeDataManager.instance.getString(knifeData.BuyValue);
 			this.upgradeSpriteContainer.sprite = this.unlockSprite;
 			// An unbought row previews the level-1 damage.
 			this.damageTxt.text = KnifeDataManager.instance.getString(KnifeDataManager.instance.getKnifeDamage(this.id, 1));

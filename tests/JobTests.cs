@@ -321,7 +321,7 @@ public class JobTests
 		Assert.Equal("2.25M", knives.getString(2250000));
 		Assert.Equal("3T", knives.getString(3e12));
 		Assert.Equal(0, knives.getKnifeData(1).Level);
-		Assert.True(knives.getKnifeData(2).BuyVale > knives.getKnifeData(1).BuyVale);
+		Assert.True(knives.getKnifeData(2).BuyValue > knives.getKnifeData(1).BuyValue);
 		Assert.True(knives.getKnifeDamage(1, 2) > knives.getKnifeDamage(1, 1));
 	}
 
