@@ -20,7 +20,7 @@ public class UImanager : MonoBehaviour
 	
 	public static UImanager instance;
 	
-	private int earninAnimIdex;
+	private int earningAnimIndex;
 	
 	private int tutoCountInSession;
 
@@ -59,11 +59,11 @@ public class UImanager : MonoBehaviour
 	{
 		// Texts are reused round-robin, so a new earning can take over one that is still
 		// animating.
-		int num = this.earninAnimIdex % this.earningAnimTexts.Count;
-		this.earningAnimTexts[num].transform.parent.position = pos;
-		this.earningAnimTexts[num].text = earning;
-		this.earningAnimTexts[num].GetComponent<Animation>().Play();
-		this.earninAnimIdex++;
+		int index = this.earningAnimIndex % this.earningAnimTexts.Count;
+		this.earningAnimTexts[index].transform.parent.position = pos;
+		this.earningAnimTexts[index].text = earning;
+		this.earningAnimTexts[index].GetComponent<Animation>().Play();
+		this.earningAnimIndex++;
 	}
 
 	public void ShowTutorial()
@@ -102,7 +102,7 @@ public class UImanager : MonoBehaviour
 		while (true)
 		{
 			this.lerp += Time.deltaTime;
-			double tempScore = (double)(this.lerp / this.timer) * this.rewardToGet;
+			double tempScore = this.lerp / this.timer * this.rewardToGet;
 			// The clamp makes the last value exactly rewardToGet, so the equality check ends the
 			// loop. A reward of 0 finishes at once.
 			if (tempScore >= this.rewardToGet)
@@ -128,9 +128,8 @@ public class UImanager : MonoBehaviour
 	public void collectPrize(int multiplier)
 	{
 		// Pays rewardToGet times multiplier, then closes the panel.
-		double num = this.rewardToGet;
 		GameManager.instance.isLastRewardCollected = true;
-		GameManager.instance.collectMoney(num * multiplier);
+		GameManager.instance.collectMoney(this.rewardToGet * multiplier);
 		this.rewardPanel.SetActive(false);
 	}
 
