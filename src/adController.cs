@@ -25,7 +25,7 @@ public class adController : MonoBehaviour
     /// cleared, so an incomplete video grants nothing.
     /// </summary>
     private Action adSuccess;
-    bool isComingForCollectx2;
+    bool isComingForBooster;
     [HideInInspector]
     public bool showAds=true;
     void Awake()
@@ -39,7 +39,7 @@ public class adController : MonoBehaviour
         // Initializes the Heyzap SDK with your publisher id.
         HeyzapAds.Start("YOUR_PUBLISHER_ID", HeyzapAds.FLAG_NO_OPTIONS);
         timeCheckStart(startGameDelayTime);
-        HZIncentivizedAd.AdDisplayListener adListener2 = delegate (string adState, string adTag) {
+        HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate (string adState, string adTag) {
             if (adState.Equals("incentivized_result_complete"))
             {
                 onIncentivizedAdSuccess();
@@ -52,7 +52,7 @@ public class adController : MonoBehaviour
                 UImanager.instance.setCollectx2Visible(true);
             }
         };
-        HZInterstitialAd.AdDisplayListener adListener = delegate (string adState, string adTag) {
+        HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag) {
             if (adState.Equals("show"))
             {
 
@@ -61,7 +61,7 @@ public class adController : MonoBehaviour
             {
                 // Only an interstitial opened for the type 0 booster grants the 30-second boost
                 // when it closes. Ordinary interstitials grant nothing.
-                if (isComingForCollectx2) {
+                if (isComingForBooster) {
                     lastAdWatchDateTime = System.DateTime.Now;
                     BoosterManager.instance.startBoosterTimers(0);
                 }
@@ -92,8 +92,8 @@ public class adController : MonoBehaviour
             }
         };
 
-        HZInterstitialAd.SetDisplayListener(adListener);
-        HZIncentivizedAd.SetDisplayListener(adListener2);
+        HZInterstitialAd.SetDisplayListener(interstitialListener);
+        HZIncentivizedAd.SetDisplayListener(incentivizedListener);
         fetchIncentivizedAd();
         HZBannerShowOptions bannerOptions = new HZBannerShowOptions();
 
@@ -127,9 +127,9 @@ public class adController : MonoBehaviour
     {
     }
 
-    public void showAd(bool isComingForCollectx2In)
+    public void showAd(bool isComingForBoosterIn)
     {
-        isComingForCollectx2 = isComingForCollectx2In;
+        isComingForBooster = isComingForBoosterIn;
         HZInterstitialAd.Show();
         timeCheckStart(ad2adDelayTime);
         
@@ -169,14 +169,14 @@ public class adController : MonoBehaviour
         HZIncentivizedAd.Fetch();
     }
 
-    public void ShowIncentivizedAdForUpGrade(VideoUpgrade vu)
+    public void ShowIncentivizedAdForUpGrade(VideoUpgrade videoUpgrade)
     {
         adSuccess = () =>
         {
             lastAdWatchDateTime = System.DateTime.Now;
-            vu.gridItem.FreeUpgrade();
-            vu.isButtonActive = false;
-            vu.gameObject.SetActive(false);
+            videoUpgrade.gridItem.FreeUpgrade();
+            videoUpgrade.isButtonActive = false;
+            videoUpgrade.gameObject.SetActive(false);
         };
         showIncentivizedAd();
     }
