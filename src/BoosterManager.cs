@@ -19,7 +19,7 @@ public class BoosterManager : MonoBehaviour
         Debug.Log(" $$$ startBoosterTimers : " + boosterType);
         // Stops the running countdown so a restart does not leave two coroutines decrementing the
         // same time.
-        StopCoroutine("CoFor60Seconds");
+        StopCoroutine("CoForBooster");
         if (boosterType == 0)
         {
             initialTimerValue = 30;
@@ -32,9 +32,9 @@ public class BoosterManager : MonoBehaviour
             remainingTimeForBooster = 30 * 4;
         }
 
-        StartCoroutine("CoFor60Seconds");
+        StartCoroutine("CoForBooster");
     }
-    IEnumerator CoFor60Seconds()
+    IEnumerator CoForBooster()
     {
         timerFor60Seconds.fillAmount = 1;
         timerFor600Seconds.fillAmount = 1;
