@@ -97,11 +97,11 @@ public class TouchManager : MonoBehaviour
 		this.endPoint.position = this.endPosition;
 		// Dots are spaced a ninth of the drag apart. For example, a 4.5-unit drag puts them 0.5,
 		// 1.0, 1.5 … from the start.
-		float num = (this.endPosition - this.startPosition).magnitude / 9f;
-		Vector2 vector = (this.endPosition - this.startPosition).normalized;
+		float dotSpacing = (this.endPosition - this.startPosition).magnitude / 9f;
+		Vector2 direction = (this.endPosition - this.startPosition).normalized;
 		for (int i = 0; i < this.middlePoints.Count; i++)
 		{
-			this.middlePoints[i].position = this.startPosition + vector * num * (float)(i + 1);
+			this.middlePoints[i].position = this.startPosition + direction * dotSpacing * (i + 1);
 		}
 	}
 	
@@ -111,9 +111,9 @@ public class TouchManager : MonoBehaviour
 		// Parking the markers at (100, 100) keeps them off screen without deactivating them.
 		this.startPoint.position = new Vector3(100f, 100f, 0f);
 		this.endPoint.position = new Vector3(100f, 100f, 0f);
-		foreach (Transform transform in this.middlePoints)
+		foreach (Transform middlePoint in this.middlePoints)
 		{
-			transform.position = new Vector3(100f, 100f, 0f);
+			middlePoint.position = new Vector3(100f, 100f, 0f);
 		}
 	}
 
