@@ -82,8 +82,8 @@ public class KnifeGridItem : MonoBehaviour
 			this.upgradeLabel.text = "Upgrade";
 			this.isUnlocked = true;
 			this.damageTxt.text = KnifeDataManager.instance.getString(knifeData.Damage);
-			this.damage = (knifeData.Damage);
-			this.costForUpgradeTxt.text = string.Empty + KnifeDataManager.instance.getString(knifeData.UpgradeValue);
+			this.damage = knifeData.Damage;
+			this.costForUpgradeTxt.text = KnifeDataManager.instance.getString(knifeData.UpgradeValue);
 			this.levelTxt.text = string.Empty + knifeData.Level;
 			this.isAutoFlip = true;
 			// IsAutoFlip is stored as an int. Only 0 means manual; any other value means auto
@@ -112,7 +112,7 @@ public class KnifeGridItem : MonoBehaviour
 		else 
 		{
 			this.upgradeLabel.text = "Buy";
-			this.costForUpgradeTxt.text = string.Empty + KnifeDataManager.instance.getString(knifeData.BuyValue);
+			this.costForUpgradeTxt.text = KnifeDataManager.instance.getString(knifeData.BuyValue);
 			this.upgradeSpriteContainer.sprite = this.unlockSprite;
 			// An unbought row previews the level-1 damage.
 			this.damageTxt.text = KnifeDataManager.instance.getString(KnifeDataManager.instance.getKnifeDamage(this.id, 1));
@@ -175,7 +175,7 @@ public class KnifeGridItem : MonoBehaviour
 			}
 			this.costForUpgradeTxt.text = KnifeDataManager.instance.getString(GameManager.instance.getKnifeUpgradeValue(this.id));
 			this.SetLevelText(GameManager.instance.getKnifeLevel(id));
-			this.damageTxt.text = string.Empty + KnifeDataManager.instance.getString(GameManager.instance.getKnifeDamage(this.id));
+			this.damageTxt.text = KnifeDataManager.instance.getString(GameManager.instance.getKnifeDamage(this.id));
 			damage = GameManager.instance.getKnifeDamage(this.id);
 			GameManager.instance.periodicCheck();
 		}
@@ -260,26 +260,26 @@ public class KnifeGridItem : MonoBehaviour
 
 	private void MakeThisIdleKnife(bool isFirstTime)
 	{
-		float num = 1f;
+		float xPosition = 1f;
 		if (isFirstTime) 
 		{
 			// Random.Range(0, 2) gives 0 or 1, mapped to a left (-1) or right (+1) side.
-			int num2 = UnityEngine.Random.Range(0, 2);
-			if (num2 == 0) 
+			int side = UnityEngine.Random.Range(0, 2);
+			if (side == 0) 
 			{
-				num2 = -1;
+				side = -1;
 			}
 			// The position is saved so later sessions reuse it. For example, with
 			// leftRightSideIdleArea 3, X falls between ±0.75 and ±2.5.
-			num = UnityEngine.Random.Range(0.75f, UImanager.instance.leftRightSideIdleArea - 0.5f);
-			num *= (float)num2;
-			GameManager.instance.setKnifeXPosition(this.id, num);
+			xPosition = UnityEngine.Random.Range(0.75f, UImanager.instance.leftRightSideIdleArea - 0.5f);
+			xPosition *= side;
+			GameManager.instance.setKnifeXPosition(this.id, xPosition);
 		}
 		else 
 		{
-			num = GameManager.instance.getKnifeIdleXPosition(this.id);
+			xPosition = GameManager.instance.getKnifeIdleXPosition(this.id);
 		}
-		this.knife.transform.position = new Vector2(num, -0.67f);
+		this.knife.transform.position = new Vector2(xPosition, -0.67f);
 		this.knife.knifeStartPos = this.knife.transform.position;
 		// Each call adds 0.25 s to the shared delay, so knives set up together start 0.25, 0.5,
 		// 0.75 s … apart.
@@ -304,7 +304,7 @@ public class KnifeGridItem : MonoBehaviour
 		GameManager.instance.upgradeKnifeDataForFree(this.id);
 		this.costForUpgradeTxt.text = KnifeDataManager.instance.getString(GameManager.instance.getKnifeUpgradeValue(this.id));
 		this.SetLevelText(GameManager.instance.getKnifeLevel(id));
-		this.damageTxt.text = string.Empty + KnifeDataManager.instance.getString(GameManager.instance.getKnifeDamage(this.id));
+		this.damageTxt.text = KnifeDataManager.instance.getString(GameManager.instance.getKnifeDamage(this.id));
 		damage = GameManager.instance.getKnifeDamage(this.id);
 	}
 }
