@@ -28,9 +28,9 @@ namespace TMPro.Examples
 			{
 				if (this.SpawnType == 0)
 				{
-					GameObject gameObject = new GameObject();
-					gameObject.transform.position = new Vector3(0f, 0f, 0f);
-					TextMeshPro textMeshPro = gameObject.AddComponent<TextMeshPro>();
+					GameObject npc = new GameObject();
+					npc.transform.position = new Vector3(0f, 0f, 0f);
+					TextMeshPro textMeshPro = npc.AddComponent<TextMeshPro>();
 					textMeshPro.alignment = TextAlignmentOptions.Center;
 					textMeshPro.fontSize = 96f;
 					textMeshPro.text = "@";
@@ -38,9 +38,9 @@ namespace TMPro.Examples
 				}
 				else
 				{
-					GameObject gameObject2 = new GameObject();
-					gameObject2.transform.position = new Vector3(0f, 0f, 0f);
-					TextMesh textMesh = gameObject2.AddComponent<TextMesh>();
+					GameObject npc = new GameObject();
+					npc.transform.position = new Vector3(0f, 0f, 0f);
+					TextMesh textMesh = npc.AddComponent<TextMesh>();
 					// A legacy TextMesh needs both the font and its material on the renderer, so
 					// TheFont must be set when SpawnType is not 0.
 					textMesh.GetComponent<Renderer>().sharedMaterial = this.TheFont.material;
